@@ -17,15 +17,15 @@ namespace Landfall.Network
 
         private GameObject m_SpawnedPlayer;
 
+        [SerializeField]
+        private string m_ServerAddress = "localhost:5055";
+
         void Start ()
         {
-
+            m_Peer = new PhotonPeer(this);
+            m_Peer.Connect(m_ServerAddress, "Game");
         }
 
-        /// <summary>
-        /// This is never assigned in the code here, so ChangeGroup will throw a
-        /// NullReferenceException until a peer is set.
-        /// </summary>
         PhotonPeer m_Peer;
 
         byte[] m_Groups;
@@ -95,6 +95,7 @@ namespace Landfall.Network
 
         void SpawnPlayer()
         {
+            m_SpawnedPlayer = Instantiate(m_PlayerObject);
         }
 
         #region IPhotonPeerListener implementation

@@ -277,6 +277,7 @@ namespace Landfall.Network
 
         public void DoStuffWithRig(Rigidbody syncedRigidbody)
         {
+            Debug.Log("Doing stuff RIG..." + syncedRigidbody);
         }
 
         public void CallDoStuffWithRigAndVector3(Rigidbody syncedRigidbody, Vector3 syncedVector2)
@@ -315,7 +316,7 @@ namespace Landfall.Network
 
         public void DoStuffWithRigAndVector3(Rigidbody syncedRigidbody, Vector3 syncedVector2)
         {
-
+            Debug.Log("Doing stuff RIG VECTOR3..." + syncedRigidbody + " : " + syncedVector2);
         }
     }
 }

@@ -46,9 +46,10 @@ namespace Landfall.Network
 
                 player = players[i];
 
+                // The podium is shown first: only active objects are searched for the TextMeshPro.
+                podium.SetActive(true);
                 // This expects a TextMeshPro in each podium's children to show the name.
                 podium.GetComponentInChildren<TextMeshPro>().text = player.PlayerName.ToUpper();
-                podium.SetActive(true);
 
                 SpawnPodiumPlayer(m_ServerHandler, players[i], podium.transform.position, podium.transform.rotation);
             }

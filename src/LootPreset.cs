@@ -1,0 +1,9 @@
+using System;
+
+namespace Landfall.Network
+{
+    [Serializable]
+    public class LootPreset
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Landfall.Network
+{
+    public class NetworkGun : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Landfall.Network
+{
+    public class Player : MonoBehaviour
+    {
+        public bool isFriendly = true;
+    }
+}
