@@ -44,8 +44,6 @@ namespace Landfall.Network
                 var podium = m_Podiums[i];
                 player = players[i];
 
-                player = players[i];
-
                 // The podium is shown first: only active objects are searched for the TextMeshPro.
                 podium.SetActive(true);
                 // This expects a TextMeshPro in each podium's children to show the name.
